@@ -37,7 +37,7 @@ static class Core
     {
         if (string.IsNullOrWhiteSpace(p) || Path.IsPathRooted(p) || p.IndexOf(':') >= 0)
             throw new IOException("Caminho relativo inválido");
-        string b = Path.GetFullPath(root).TrimEnd('\\') + "\\";
+        string b = Path.GetFullPath(root).TrimEnd('\\', '/') + Path.DirectorySeparatorChar;
         string f = Path.GetFullPath(Path.Combine(b, p));
         if (!f.StartsWith(b, StringComparison.OrdinalIgnoreCase)) throw new IOException("Caminho fora da instalação");
         return f;
