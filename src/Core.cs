@@ -300,8 +300,8 @@ static class Core
         if (String.IsNullOrWhiteSpace(dest)) throw Err.E(201, Lang.S("Escolha a pasta de destino"));
         dest = Path.GetFullPath(dest);
         if (Directory.Exists(dest) || File.Exists(dest)) throw Err.E(202, Lang.S("Escolha uma pasta nova: nada existente é sobrescrito (os saves ficam seguros)"));
-        List<DiscEntry> cand = Candidates(b, d1, d2);
         DiscCheck.Inspect(d1); DiscCheck.Inspect(d2);
+        List<DiscEntry> cand = Candidates(b, d1, d2);
         long need = cand.Max(c => NeededBytes(b, c, d1, d2));
         DriveInfo di = new DriveInfo(Path.GetPathRoot(dest));
         if (di.AvailableFreeSpace < need + (256L << 20)) throw Err.E(203,

@@ -80,4 +80,23 @@ static class T
         using (var s = new FileStream(path, FileMode.Create)) { s.Write(img, 0, img.Length); if (size > total) s.SetLength(size); }
         return path;
     }
+
+    public static string Sha(byte[] b) { using (var h = System.Security.Cryptography.SHA256.Create()) return BitConverter.ToString(h.ComputeHash(b)).Replace("-", "").ToLowerInvariant(); }
+
+    // Pacote do instalador: payload\manifest.json com o launcher, o jogo e o arquivo que a
+    // instalacao precisa, as edicoes dadas (regiao, id, SHA-256 dos discos 1 e 2) e, se dado,
+    // payload\content.json com os SHA-256 dos arquivos dos discos originais.
+    public static string Package(IEnumerable<(string region, string id, string d1, string d2)> discs, object content = null)
+    {
+        string d = Installer(), pay = Path.Combine(d, "payload");
+        var files = new Dictionary<string, byte[]> { { "MGSTT.exe", File.ReadAllBytes(Path.Combine(d, "MGSTT.exe")) },
+            { @"bin\game.exe", Encoding.ASCII.GetBytes("jogo") }, { @"Data\Config\gamecontrollerdb.saved.txt", Encoding.ASCII.GetBytes("db") } };
+        foreach (var f in files) { Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(pay, f.Key.Replace('\\', '/')))); File.WriteAllBytes(Path.Combine(pay, f.Key.Replace('\\', '/')), f.Value); }
+        var json = new System.Web.Script.Serialization.JavaScriptSerializer();
+        File.WriteAllText(Path.Combine(pay, "manifest.json"), json.Serialize(new { version = "2.1", status = "beta",
+            files = files.Select(f => new { path = f.Key, sha256 = Sha(f.Value), region = "", bytes = f.Value.Length }),
+            discs = discs.Select(x => new { x.region, x.id, exe = @"bin\game.exe", x.d1, x.d2 }) }));
+        if (content != null) File.WriteAllText(Path.Combine(pay, "content.json"), json.Serialize(content));
+        return d;
+    }
 }
