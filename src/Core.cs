@@ -460,7 +460,10 @@ static class Core
 
     public static void DesktopShortcut(string root, Installed installed)
     {
-        Type t = Type.GetTypeFromProgID("WScript.Shell");
+        Type t;
+        try { t = Type.GetTypeFromProgID("WScript.Shell"); }
+        // Mono não tem COM: usa a classe com o mesmo ProgId compilada no programa (stubs\WshShell.cs).
+        catch (NotImplementedException) { t = typeof(Core).Assembly.GetTypes().First(x => (Attribute.GetCustomAttribute(x, typeof(System.Runtime.InteropServices.ProgIdAttribute)) as System.Runtime.InteropServices.ProgIdAttribute)?.Value == "WScript.Shell"); }
         object shell = Activator.CreateInstance(t);
         string lnk = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory), "MGSTT 2.1.lnk");
         object sc = t.InvokeMember("CreateShortcut", BindingFlags.InvokeMethod, null, shell, new object[] { lnk });

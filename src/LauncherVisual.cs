@@ -235,6 +235,7 @@ internal class LauncherVisual : Form {
     float sceneTime;
     bool maximized;
     Image[] snakeFrames;
+    Scene scene;
     long lastScene;
     bool artReady;
     Bitmap overlayCache;
@@ -422,6 +423,7 @@ internal class LauncherVisual : Form {
         Trace("Closed");
         // The reel is disposed here because Dispose below does not release it.
         if (reel != null) reel.Dispose();
+        if (scene != null) scene.Dispose();
         base.OnFormClosed(e);
     }
     /// <summary>
@@ -989,6 +991,9 @@ internal class LauncherVisual : Form {
                 var dst = new Rectangle(0, 54, W, 571);
                 g.DrawImage(motionFrame, dst); Fill(g, dst, Color.FromArgb(108, 7, 16, 19));
             } else { DrawSnakeBackdrop(g); }
+            // Sem quadros da cobra: o fundo animado da Scene ocupa a faixa do reel.
+            if (motionFrame == null && (snakeFrames == null || snakeFrames[0] == null))
+                g.DrawImage((scene ?? (scene = new Scene())).Render(reelRect.Width, reelRect.Height, sceneTime, 0f), new Rectangle(0, 54, W, 571));
             g.Restore(oldGfx);
         }
         // A dark veil over the content column that decays quadratically over 280 ms after a

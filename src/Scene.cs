@@ -81,7 +81,9 @@ internal sealed class Scene : IDisposable
         // layout.
         var bmi = new BitmapInfoHeader { biSize = 40, biWidth = w, biHeight = -h, biPlanes = 1, biBitCount = 32 };
         IntPtr bits;
-        dib = CreateDIBSection(IntPtr.Zero, ref bmi, 0, out bits, IntPtr.Zero, 0);
+        try { dib = CreateDIBSection(IntPtr.Zero, ref bmi, 0, out bits, IntPtr.Zero, 0); }
+        // Sem CreateDIBSection (Mono fora do Windows): fica o bitmap comum abaixo.
+        catch (EntryPointNotFoundException) { dib = IntPtr.Zero; bits = IntPtr.Zero; }
         if (dib != IntPtr.Zero)
         {
             // Stride w*4 matches unpadded 32-bit rows, so the bitmap and the DIB share one pixel
