@@ -436,6 +436,8 @@ internal class LauncherVisual : Form {
     }
     static readonly bool reelOld = Environment.GetEnvironmentVariable("MGSTT_REEL_OLD") == "1";
     static readonly bool paintProf = Environment.GetEnvironmentVariable("MGSTT_PAINT_PROF") == "1";
+    // Sob o Mono, SourceCopy no buffer duplo apaga o quadro inteiro da tela (ver PaintAll).
+    static readonly bool mono = Type.GetType("Mono.Runtime") != null;
     Bitmap baseCache;
     Size baseSize;
     /// <summary>
@@ -971,9 +973,9 @@ internal class LauncherVisual : Form {
         var g = e.Graphics; long t0 = paintProf ? Stopwatch.GetTimestamp() : 0;
         EnsureBase();
         // The opaque base and reel are copied without blending for speed. Blending is turned back
-        // on below for the translucent layers. No Mono, SourceCopy no buffer duplo apaga o quadro
-        // inteiro da tela; ali a base opaca é desenhada com a mistura, com o mesmo resultado.
-        if (Type.GetType("Mono.Runtime") == null) g.CompositingMode = CompositingMode.SourceCopy;
+        // on below for the translucent layers. No Mono a base opaca é desenhada com a mistura,
+        // com o mesmo resultado.
+        if (!mono) g.CompositingMode = CompositingMode.SourceCopy;
         g.InterpolationMode = InterpolationMode.NearestNeighbor; g.PixelOffsetMode = PixelOffsetMode.Half;
         g.DrawImageUnscaled(baseCache, 0, 0);
         Rectangle reelRect = ReelRect();
