@@ -19,5 +19,6 @@ class WshShortcut
     public string WorkingDirectory { get; set; }
     public string IconLocation { get; set; }
     public string Description { get; set; }
-    public void Save() { File.WriteAllLines(FullName, new[] { TargetPath, WorkingDirectory, IconLocation, Description }); }
+    // No Windows a pasta da Área de Trabalho sempre existe; aqui é criada se faltar.
+    public void Save() { Directory.CreateDirectory(Path.GetDirectoryName(FullName)); File.WriteAllLines(FullName, new[] { TargetPath, WorkingDirectory, IconLocation, Description }); }
 }

@@ -44,6 +44,18 @@ public class DiscTests
     }
 
     [Fact]
+    public void FindsDisc2BesideABareFileNameInTheLanguageOfTheVariable()
+    {
+        var f1 = Files("um", "dois"); var f2 = Files("tres", "quatro");
+        string pkg = T.Package(new[] { ("USA", "GGSEA4", None, None) }, new { USA = new[] { Shas(f1), Shas(f2) } });
+        T.Disc(Path.Combine(pkg, "usa1.iso"), "GGSEA4", 0, f1); T.Disc(Path.Combine(pkg, "usa2.iso"), "GGSEA4", 1, f2);
+        string dest = Path.Combine(T.Temp(), "MGSTT");
+        var r = T.Run(pkg, new Dictionary<string, string> { { "MGSTT_UI_LANG", "en" } }, "install", dest, "usa1.iso");
+        Assert.True(r.code == 0, r.output);
+        Assert.Contains("language=en", File.ReadAllText(Path.Combine(dest, "Profile", "settings.ini")));
+    }
+
+    [Fact]
     public void RefusesSwappedDiscsMixedEditionsAWiiDiscAndAnArchive()
     {
         var j1 = Files("j1", "x"); var j2 = Files("j2", "x"); var k1 = Files("k1", "x"); var k2 = Files("k2", "x");
