@@ -431,12 +431,12 @@ static class Core
     public static Process Launch(string root, Installed i, string backend, string language, string window = "")
     {
         string exe = Safe(root, i.exe);
-        foreach (Process p in Process.GetProcessesByName(Path.GetFileNameWithoutExtension(exe)))
+        foreach (Process p in Process.GetProcessesByName(Path.GetFileNameWithoutExtension(exe))) using (p)
         {
             // Another process with the same name (loose) is not the game: only refuses the actual game.
             string other = null; try { other = p.MainModule.FileName; } catch { }
             if (other == null || string.Equals(Path.GetFullPath(other), Path.GetFullPath(exe), StringComparison.OrdinalIgnoreCase))
-            { if (p.Id != Process.GetCurrentProcess().Id) throw Err.E(207, Lang.S("O jogo já está aberto")); }
+            { using (Process me = Process.GetCurrentProcess()) if (p.Id != me.Id) throw Err.E(207, Lang.S("O jogo já está aberto")); }
         }
         WriteIni(Safe(root, i.profile + "\\settings.ini"),
             new Dictionary<string, string> { { "backend", backend }, { "language", language }, { "check_updates", "0" }, { "discord_presence", "0" } });

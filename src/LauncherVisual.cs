@@ -697,9 +697,10 @@ internal class LauncherVisual : Form {
             var process = Core.Launch(installation, backend == 0 ? "1" : "2", gfxChanged ? GraphicsArgs() : "", window, codes[locale]);
             gfxChanged = false; Array.Clear(dirty, 0, dirty.Length);
             // On game exit, settings.ini is read again so the options page reflects changes made
-            // inside the game. InvalidOperationException from a closing form is ignored.
+            // inside the game; a language changed there goes through PickLocale, as a click would.
+            // InvalidOperationException from a closing form is ignored.
             process.Exited += (s, e) => { try { if (!IsDisposed && IsHandleCreated) BeginInvoke(new Action(() => {
-                running = false; message = "JOGO ENCERRADO"; LoadGraphics(); RefreshSection(); })); } catch (InvalidOperationException) { }
+                running = false; message = "JOGO ENCERRADO"; LoadGraphics(); if (codes[locale] != Lang.Code) PickLocale(locale); RefreshSection(); })); } catch (InvalidOperationException) { }
                 process.Dispose(); };
             // Exit events are enabled after the handler is attached.
             process.EnableRaisingEvents = true; message = "OPERAÇÃO INICIADA"; Invalidate();
@@ -1169,7 +1170,7 @@ internal class LauncherVisual : Form {
     /// Releases the timer, tooltip, cached bitmaps, art, sounds and backdrop frames.
     /// </summary>
     protected override void Dispose(bool disposing) {
-        if (disposing) { motion.Stop(); motion.Dispose(); hints.Dispose(); if (overlayCache != null) overlayCache.Dispose();
+        if (disposing) { motion.Stop(); motion.Dispose(); hints.Dispose(); if (overlayCache != null) overlayCache.Dispose(); if (baseCache != null) baseCache.Dispose();
             if (motionFrame != null) motionFrame.Dispose();
             foreach (var image in new[]{cover,back,spine,manualFront,manualBack,manualPage}) if (image != null) image.Dispose();
             if (clickSound != null) clickSound.Dispose();

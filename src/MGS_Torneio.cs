@@ -82,7 +82,7 @@ internal static class Lzma
                 // The stored size is a big-endian 16-bit value plus one: bytes 0x01 0x00 give 257.
                 int len = ((s[ip] << 8) | s[ip + 1]) + 1;
                 ip += 2;
-                if (op + len > outLen) throw Bad();
+                if (op + len > outLen || ip + len > s.Length) throw Bad();
                 Buffer.BlockCopy(s, ip, o, op, len);
                 ip += len;
                 op += len;
@@ -112,7 +112,7 @@ internal static class Lzma
                 // Mode 2 or 3 always reaches this Reset too, which initializes the literal table
                 // that Props has just reallocated.
                 if (mode >= 1) d.Reset();
-                if (op + unc > outLen) throw Bad();
+                if (op + unc > outLen || ip + cmp > s.Length) throw Bad();
                 // The range coder restarts for every compressed chunk and is bounded to that
                 // chunk's packed bytes. Reads past the bound yield zeros instead of spilling into
                 // the next chunk.

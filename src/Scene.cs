@@ -65,6 +65,7 @@ internal sealed class Scene : IDisposable
         hatch.SetPixel(0, 1, Color.FromArgb(0, 0, 0, 0));
         hatch.SetPixel(0, 2, Color.FromArgb(38, 0, 0, 0));
         scan = new TextureBrush(hatch);
+        hatch.Dispose(); // the brush keeps its own copy of the tile
     }
 
     void Ensure(int w, int h)

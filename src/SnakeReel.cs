@@ -29,9 +29,9 @@ internal sealed class SnakeReel : IDisposable
     readonly Thread worker;
 
     /// <summary>
-    /// back is used by the worker thread, and by Dispose. After each swap the old front becomes the
-    /// next back, and it is reused when its size still matches, so steady playback alternates two
-    /// bitmaps without allocating.
+    /// back is used by the worker thread alone, which also releases it. After each swap the old
+    /// front becomes the next back, and it is reused when its size still matches, so steady
+    /// playback alternates two bitmaps without allocating.
     /// </summary>
     Bitmap front, back; // front guarded by gate
     volatile bool stop;
@@ -204,16 +204,20 @@ internal sealed class SnakeReel : IDisposable
             int idleWait = Still ? 250 : (int)(period - (timer.ElapsedMilliseconds % period));
             wake.WaitOne(Math.Max(1, idleWait));
         }
+        // Both bitmaps are released here, by the thread that writes into back, since Dispose may
+        // stop waiting while a frame is still being decoded.
+        lock (gate) { if (front != null) front.Dispose(); if (back != null) back.Dispose(); front = back = null; }
     }
 
     public void Dispose()
     {
-        // The loop sees stop at its next check. Join waits at most 500 ms before the bitmaps are
-        // released under the gate, after which Draw paints nothing.
+        // The loop sees stop at its next check. Join waits at most 500 ms before front is released
+        // under the gate. back is left to the worker, which may still be decoding into it and
+        // releases both as it ends, after which Draw paints nothing.
         stop = true;
         wake.Set();
         try { worker.Join(500); } catch { }
-        lock (gate) { if (front != null) front.Dispose(); if (back != null) back.Dispose(); front = back = null; }
+        lock (gate) { if (front != null) front.Dispose(); front = null; }
     }
 }
 
