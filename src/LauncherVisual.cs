@@ -700,7 +700,7 @@ internal class LauncherVisual : Form {
             // inside the game; a language changed there goes through PickLocale, as a click would.
             // InvalidOperationException from a closing form is ignored.
             process.Exited += (s, e) => { try { if (!IsDisposed && IsHandleCreated) BeginInvoke(new Action(() => {
-                running = false; message = "JOGO ENCERRADO"; LoadGraphics(); if (codes[locale] != Lang.Code) PickLocale(locale); RefreshSection(); })); } catch (InvalidOperationException) { }
+                running = false; message = "JOGO ENCERRADO"; LoadGraphics(); if (codes[locale] != Lang.Code) PickLocale(locale); else RefreshSection(); })); } catch (InvalidOperationException) { }
                 process.Dispose(); };
             // Exit events are enabled after the handler is attached.
             process.EnableRaisingEvents = true; message = "OPERAÇÃO INICIADA"; Invalidate();
