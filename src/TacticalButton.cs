@@ -116,7 +116,7 @@ internal class TacticalButton : Button
 	private static Color Mix(Color a, Color b, float t)
 	{
 		t = Math.Max(0f, Math.Min(1f, t));
-		return Color.FromArgb((int)((float)(int)a.R + (float)(b.R - a.R) * t), (int)((float)(int)a.G + (float)(b.G - a.G) * t), (int)((float)(int)a.B + (float)(b.B - a.B) * t));
+		return Color.FromArgb((int)(a.R + (b.R - a.R) * t), (int)(a.G + (b.G - a.G) * t), (int)(a.B + (b.B - a.B) * t));
 	}
 
 	/// <summary>
@@ -266,7 +266,7 @@ internal class TacticalButton : Button
 	{
 		// Everything is laid out in units of Height / 43, so a 43-pixel row draws at 1:1 and an
 		// 86-pixel row at 2:1.
-		float scale = (float)base.Height / 43f;
+		float scale = base.Height / 43f;
 		float active = activeAmount;
 		float hovered = hoverAmount;
 		Rectangle rect = new Rectangle(0, 0, base.Width, base.Height);
@@ -283,10 +283,10 @@ internal class TacticalButton : Button
 				path.AddPolygon(new PointF[5]
 				{
 					new PointF(0f, 4f * scale),
-					new PointF((float)base.Width - 13f * scale, 4f * scale),
-					new PointF((float)base.Width - 2f * scale, 15f * scale),
-					new PointF((float)base.Width - 2f * scale, (float)base.Height - 4f * scale),
-					new PointF(0f, (float)base.Height - 4f * scale)
+					new PointF(base.Width - 13f * scale, 4f * scale),
+					new PointF(base.Width - 2f * scale, 15f * scale),
+					new PointF(base.Width - 2f * scale, base.Height - 4f * scale),
+					new PointF(0f, base.Height - 4f * scale)
 				});
 				using (LinearGradientBrush brush = new LinearGradientBrush(rect, Color.FromArgb((int)(glow * 175f), 36, 86, 86), Color.FromArgb((int)(glow * 50f), 25, 49, 55), 0f))
 				{
@@ -307,7 +307,6 @@ internal class TacticalButton : Button
 		// Icon and text slide right by up to 4 units as hover or selection grows.
 		float shift = 4f * scale * Math.Max(hovered, active);
 		NavIcon(g, NavIndex, 12f * scale + shift, 12f * scale, scale, iconColor);
-		string text = Text;
 		using (Font font = new Font("Segoe UI Semibold", 14f * scale, FontStyle.Regular, GraphicsUnit.Pixel))
 		{
 			using (SolidBrush textBrush = new SolidBrush(textColor))
@@ -319,7 +318,7 @@ internal class TacticalButton : Button
 					stringFormat.FormatFlags = StringFormatFlags.NoWrap;
 					// Text starts after the 42-unit icon area and stops 25 units short of the
 					// right edge, leaving room for the arrow; overflow ends in an ellipsis.
-					g.DrawString(text, font, textBrush, new RectangleF(42f * scale + shift, 0f, (float)base.Width - 67f * scale, base.Height), stringFormat);
+					g.DrawString(Text, font, textBrush, new RectangleF(42f * scale + shift, 0f, base.Width - 67f * scale, base.Height), stringFormat);
 				}
 			}
 		}
@@ -329,9 +328,9 @@ internal class TacticalButton : Button
 			{
 				g.DrawLines(arrowPen, new PointF[3]
 				{
-					new PointF((float)base.Width - 19f * scale, 17f * scale),
-					new PointF((float)base.Width - 14f * scale, 21f * scale),
-					new PointF((float)base.Width - 19f * scale, 25f * scale)
+					new PointF(base.Width - 19f * scale, 17f * scale),
+					new PointF(base.Width - 14f * scale, 21f * scale),
+					new PointF(base.Width - 19f * scale, 25f * scale)
 				});
 			}
 		}
@@ -423,13 +422,13 @@ internal class TacticalButton : Button
 			graphics.Clear(Color.FromArgb(8, 13, 16));
 			// Scale is the shorter side over 28. The icon is 18 units wide, so subtracting 9 ×
 			// scale from the centre centres it.
-			float scale = (float)Math.Min(base.Width, base.Height) / 28f;
-			NavIcon(graphics, 7, (float)base.Width / 2f - 9f * scale, (float)base.Height / 2f - 9f * scale, scale, Muted ? Color.FromArgb(100, 116, 118) : Accent);
+			float scale = Math.Min(base.Width, base.Height) / 28f;
+			NavIcon(graphics, 7, base.Width / 2f - 9f * scale, base.Height / 2f - 9f * scale, scale, Muted ? Color.FromArgb(100, 116, 118) : Accent);
 			if (Muted)
 			{
 				using (Pen mutePen = new Pen(Color.FromArgb(225, 120, 109), 1.6f * scale))
 				{
-					graphics.DrawLine(mutePen, (float)base.Width * 0.28f, (float)base.Height * 0.76f, (float)base.Width * 0.72f, (float)base.Height * 0.24f);
+					graphics.DrawLine(mutePen, base.Width * 0.28f, base.Height * 0.76f, base.Width * 0.72f, base.Height * 0.24f);
 				}
 			}
 			// The frame marks hover and focus alike.
@@ -447,8 +446,8 @@ internal class TacticalButton : Button
 			graphics.Clear(Color.FromArgb(16, 28, 33));
 			// Units are Height / 36. Text begins 31 units in, after the book outline, and leaves
 			// 21 units on the right for the chevron.
-			float unit = (float)base.Height / 36f;
-			float middleY = (float)base.Height / 2f;
+			float unit = base.Height / 36f;
+			float middleY = base.Height / 2f;
 			Color color = (hover ? Color.FromArgb(229, 255, 245) : Accent);
 			using (Pen bookPen = new Pen(color, 1.35f * unit))
 			{
@@ -464,12 +463,12 @@ internal class TacticalButton : Button
 					new PointF(9f * unit, middleY - 8f * unit)
 				});
 				graphics.DrawLine(bookPen, 17f * unit, middleY - 6f * unit, 17f * unit, middleY + 9f * unit);
-				graphics.DrawLine(bookPen, 8f * unit, base.Height - 3, (float)base.Width - 10f * unit, base.Height - 3);
+				graphics.DrawLine(bookPen, 8f * unit, base.Height - 3, base.Width - 10f * unit, base.Height - 3);
 				graphics.DrawLines(bookPen, new PointF[3]
 				{
-					new PointF((float)base.Width - 16f * unit, middleY - 3f * unit),
-					new PointF((float)base.Width - 12f * unit, middleY),
-					new PointF((float)base.Width - 16f * unit, middleY + 3f * unit)
+					new PointF(base.Width - 16f * unit, middleY - 3f * unit),
+					new PointF(base.Width - 12f * unit, middleY),
+					new PointF(base.Width - 16f * unit, middleY + 3f * unit)
 				});
 			}
 			TextRenderer.DrawText(graphics, Text, Font, new Rectangle((int)(31f * unit), 0, base.Width - (int)(52f * unit), base.Height), color, TextFormatFlags.EndEllipsis | TextFormatFlags.VerticalCenter);
@@ -479,9 +478,9 @@ internal class TacticalButton : Button
 		{
 			graphics.Clear(Color.FromArgb(14, 23, 28));
 			// The diameter leaves a 2-pixel margin on the shorter side.
-			float diameter = (float)(Math.Min(base.Width, base.Height) - 4);
-			float centerX = (float)base.Width / 2f;
-			float centerY = (float)base.Height / 2f;
+			float diameter = Math.Min(base.Width, base.Height) - 4;
+			float centerX = base.Width / 2f;
+			float centerY = base.Height / 2f;
 			RectangleF circle = new RectangleF(centerX - diameter / 2f, centerY - diameter / 2f, diameter, diameter);
 			using (LinearGradientBrush brush = new LinearGradientBrush(circle, Color.FromArgb(54, 94, 99), Color.FromArgb(22, 42, 49), 65f))
 			{
