@@ -63,22 +63,18 @@ internal static class LauncherArt
 			// so the first entry's bytes start at offset 34. A later duplicate name overwrites the
 			// earlier one.
 			Dictionary<string, Tuple<int, int>> map = new Dictionary<string, Tuple<int, int>>(StringComparer.Ordinal);
-			using (List<Tuple<string, int>>.Enumerator enumerator = entries.GetEnumerator())
+			foreach (Tuple<string, int> entry in entries)
 			{
-				while (enumerator.MoveNext())
+				string entryName = entry.Item1;
+				int entrySize = entry.Item2;
+				// An entry running past the end leaves index null, so the whole pack is
+				// ignored.
+				if (offset + entrySize > bytes.Length)
 				{
-					Tuple<string, int> entry = enumerator.Current;
-					string entryName = entry.Item1;
-					int entrySize = entry.Item2;
-					// An entry running past the end leaves index null, so the whole pack is
-					// ignored.
-					if (offset + entrySize > bytes.Length)
-					{
-						return;
-					}
-					map[entryName] = new Tuple<int, int>(offset, entrySize);
-					offset += entrySize;
+					return;
 				}
+				map[entryName] = new Tuple<int, int>(offset, entrySize);
+				offset += entrySize;
 			}
 			index = map;
 			data = bytes;
@@ -121,7 +117,7 @@ internal static class LauncherArt
 	{
 		// Ordinal sorting by file name fixes the table order, and so the data order, for a given
 		// folder.
-		string[] files = Directory.GetFiles(dir).OrderBy<string, string>((string f) => Path.GetFileName(f), StringComparer.Ordinal).ToArray();
+		string[] files = Directory.GetFiles(dir).OrderBy(f => Path.GetFileName(f), StringComparer.Ordinal).ToArray();
 		using (FileStream stream = new FileStream(outPath, FileMode.Create, FileAccess.Write))
 		{
 			using (BinaryWriter binaryWriter = new BinaryWriter(stream))
