@@ -358,8 +358,8 @@ internal class LauncherVisual : Form {
     void Relayout() {
         if (logical.Count == 0) return;
         float old = k;
-        k = Math.Max(0.25f, Math.Min(ClientSize.Width / 1120f, ClientSize.Height / 680f));
-        ox = (ClientSize.Width - 1120f * k) * 0.5f; oy = (ClientSize.Height - 680f * k) * 0.5f;
+        k = Math.Max(0.25f, Math.Min(ClientSize.Width / (float)W, ClientSize.Height / (float)H));
+        ox = (ClientSize.Width - W * k) * 0.5f; oy = (ClientSize.Height - H * k) * 0.5f;
         foreach (KeyValuePair<Control,Rectangle> it in logical) {
             Rectangle r = it.Value; Control c = it.Key;
             c.SetBounds((int)(ox + r.X * k), (int)(oy + r.Y * k), (int)(r.Width * k), (int)(r.Height * k));
@@ -432,7 +432,7 @@ internal class LauncherVisual : Form {
     /// </summary>
     Rectangle ReelRect() {
         return new Rectangle((int)Math.Round(ox), (int)Math.Round(oy + 54f * k),
-            (int)Math.Round(1120f * k), (int)Math.Round(571f * k));
+            (int)Math.Round(W * k), (int)Math.Round(571f * k));
     }
     static readonly bool reelOld = Environment.GetEnvironmentVariable("MGSTT_REEL_OLD") == "1";
     static readonly bool paintProf = Environment.GetEnvironmentVariable("MGSTT_PAINT_PROF") == "1";
@@ -757,11 +757,11 @@ internal class LauncherVisual : Form {
     void MarkFitting() { // pré-seleciona o que cabe no cartão (a importação confere de novo)
         var have = new HashSet<string>(); int free = 56;
         try { bool z; var card = SaveImport.OurCard(OurCardPath(), out z);
-            if (card != null) { foreach (var s in SaveImport.OurSaves(card)) have.Add(s.Name); free = SaveImport.FreeBlocks(card) - 3; }
+            if (card != null) { foreach (var s in SaveImport.OurSaves(card)) have.Add(s.Name); free = SaveImport.FreeBlocks(card) - SaveImport.Reserve; }
         } catch { }
         // need is computed from the file length. Example: a 24,640-byte file gives (24640-64)/8192
         // = 3. With free=10 and four such saves, three are selected and the fourth is not (3 > 1).
-        foreach (var s in found) { s.Present = have.Contains(s.Name); int need = (s.Gci.Length - 64) / 8192;
+        foreach (var s in found) { s.Present = have.Contains(s.Name); int need = (s.Gci.Length - SaveImport.E) / SaveImport.B;
             s.Selected = s.Ok && !s.Present && need <= free; if (s.Selected) free -= need; }
     }
     /// <summary>
@@ -1246,9 +1246,9 @@ internal class LauncherVisual : Form {
         var wa = Screen.FromPoint(Cursor.Position).WorkingArea;
         // The scale fits the monitor's working area minus a 40-pixel margin, clamped to 0.55–1.15.
         // Example: a 1366x728 area gives min(1.18, 1.01) ≈ 1.01.
-        k = Math.Min(1.15f, Math.Min((wa.Width - 40f) / 1120f, (wa.Height - 40f) / 680f));
+        k = Math.Min(1.15f, Math.Min((wa.Width - 40f) / W, (wa.Height - 40f) / H));
         k = Math.Max(0.55f, k);
-        ClientSize = new Size((int)(1120f * k), (int)(680f * k));
+        ClientSize = new Size((int)(W * k), (int)(H * k));
         StartPosition = FormStartPosition.Manual;
         Location = new Point(wa.Left + (wa.Width - Width) / 2, wa.Top + (wa.Height - Height) / 2);
         try { Icon = System.Drawing.Icon.ExtractAssociatedIcon(Application.ExecutablePath); } catch { }
